@@ -1,0 +1,78 @@
+using System.Text;
+using Microsoft.MSRA.MS2.LLK.Win32API;
+using WMPLib;
+
+namespace Microsoft.MSRA.MS2.LLK.UI
+{
+    /// <summary>
+    /// Thin wrapper over a Windows Media Player instance; every call returns true and none reports
+    /// a failure.
+    /// </summary>
+    public class MidPlayer
+    {
+        private WindowsMediaPlayer m_Player;
+
+        public bool Play(string FileName)
+        {
+            StringBuilder builder2 = new StringBuilder(0xff);
+            // The player is given the short (8.3) form of the path, written into a buffer of 255
+            // characters, so long paths or paths with unusual characters still resolve.
+            Win32Helper.GetShortPathName(FileName, builder2, builder2.Capacity);
+            string str = builder2.ToString();
+            m_Player.URL = str;
+            m_Player.controls.play();
+            return true;
+        }
+
+        public bool Stop()
+        {
+            m_Player.close();
+            return true;
+        }
+
+        public bool Pause()
+        {
+            m_Player.controls.pause();
+            return true;
+        }
+
+        public bool Resume()
+        {
+            m_Player.controls.play();
+            return true;
+        }
+
+        public bool Close()
+        {
+            m_Player.close();
+            return true;
+        }
+
+        public int Volume
+        {
+            get
+            {
+                return m_Player.settings.volume;
+            }
+            set
+            {
+                m_Player.settings.volume = value;
+            }
+        }
+
+        private void Player_PlayStateChange(int NewState)
+        {
+            // Restarting on the stopped state makes the track loop without end; Stop and Close use
+            // close() rather than stop().
+            if (NewState == (int)WMPPlayState.wmppsStopped)
+            {
+                m_Player.controls.play();
+            }
+        }
+
+        private void Player_MediaError(object pMediaObject)
+        {
+        }
+
+    }
+}
