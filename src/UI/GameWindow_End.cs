@@ -7,6 +7,8 @@ using System.Drawing;
 using Microsoft.MSRA.MS2.LLK.Data;
 using System.Configuration;
 
+using Button = Microsoft.Samples.DirectX.UtilityToolkit.Button;
+
 namespace Microsoft.MSRA.MS2.LLK.UI
 {
     /// <summary>游戏结束界面

@@ -6,6 +6,7 @@ using System.Drawing;
 using Microsoft.Samples.DirectX.UtilityToolkit;
 using Microsoft.MSRA.MS2.LLK.Data;
 using Microsoft.MSRA.MS2.LLK.Properties;
+using Button = Microsoft.Samples.DirectX.UtilityToolkit.Button;
 namespace Microsoft.MSRA.MS2.LLK.UI
 {
     /// <summary>

@@ -5,6 +5,8 @@ using Microsoft.DirectX.Direct3D;
 using System.Drawing;
 using System.Windows.Forms;
 
+using Button = Microsoft.Samples.DirectX.UtilityToolkit.Button;
+
 namespace Microsoft.MSRA.MS2.LLK.UI
 {
     /// <summary>运行中的选项窗口
@@ -281,7 +283,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 
         private void OnEffects_MouseUp(object sender, EventArgs e)
         {
-            Sounder.GetSounder().Play(SOUND.SOUND_CLICK);
+            Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_CLICK);
         }
         private void OnEffects_ValueChanged(object sender, EventArgs e)
         {

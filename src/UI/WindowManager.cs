@@ -1,5 +1,4 @@
 using System;
-using Microsoft.MSRA.MS2.LLK.Scene;
 
 namespace Microsoft.MSRA.MS2.LLK.UI
 {
