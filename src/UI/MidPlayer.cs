@@ -12,6 +12,13 @@ namespace Microsoft.MSRA.MS2.LLK.UI
     {
         private WindowsMediaPlayer m_Player;
 
+        public MidPlayer()
+        {
+            m_Player = new WindowsMediaPlayer();
+            m_Player.PlayStateChange += new PlayStateChangeHandler(Player_PlayStateChange);
+            m_Player.MediaError += new MediaErrorHandler(Player_MediaError);
+        }
+
         public bool Play(string FileName)
         {
             StringBuilder builder2 = new StringBuilder(0xff);
