@@ -31,8 +31,8 @@ namespace Microsoft.MSRA.MS2.LLK.Data
 			//这一步加工是为了只显示资料夹名
 			for (int i = 0; i < dirs.Length; i++)
 			{
-				// Keeps only the folder name by cutting the path after the last backslash.
-				dirs[i] = dirs[i].Substring(dirs[i].LastIndexOf("\\") + 1);
+				// Keeps only the folder name by cutting the path after the last directory separator.
+				dirs[i] = dirs[i].Substring(dirs[i].LastIndexOf(Path.DirectorySeparatorChar) + 1);
 			}
 
 			//返回符合条件的结果

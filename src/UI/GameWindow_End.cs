@@ -230,7 +230,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_EndPageTex = TextureLoader.FromFile(device, Utility.FindMediaFile("Bg_End.png"));
 
             //Play the background music
-            Sounder sounder = Sounder.GetSounder();
+            ISounderControl sounder = Sounder.GetSounder();
             // The end-screen music (track 2) starts when the device is created, not when the
             // screen becomes active.
             sounder.PlayBackground(2);
@@ -302,7 +302,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             WindowManager.ActiveWindow = WindowManager.WelcomeWindow;
 
             //Play the background music
-            Sounder sounder = Sounder.GetSounder();
+            ISounderControl sounder = Sounder.GetSounder();
             sounder.PlayBackground(0);
         }
 
