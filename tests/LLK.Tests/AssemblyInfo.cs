@@ -1,0 +1,2 @@
+// Game state (WindowManager, ScoreManager, PackageSetting, the working folder) is static.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
