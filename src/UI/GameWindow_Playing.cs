@@ -341,6 +341,8 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         /// </summary>
         private void m_TimeManager_TimeComplete()
         {
+            // A window that WindowManager has replaced stops its clock instead of ending the new game.
+            if (WindowManager.PlayingWindow != this) { m_TimeManager.Stop(); return; }
             OnGameComplete();
         }
 
