@@ -24,7 +24,7 @@ namespace Microsoft.DirectX.Direct3D
     public enum Format { Unknown, A8R8G8B8, X8R8G8B8 }
     public enum Usage { None, QueryPostPixelShaderBlending }
     public enum ResourceType { Textures }
-    public enum PresentInterval { Default, Immediate }
+    public enum PresentInterval { Default }
     [Flags] public enum CreateFlags { SoftwareVertexProcessing = 1, HardwareVertexProcessing = 2, PureDevice = 4 }
     public enum DeviceType { Hardware, Reference }
     [Flags] public enum ClearFlags { Target = 1, ZBuffer = 2 }
@@ -35,8 +35,7 @@ namespace Microsoft.DirectX.Direct3D
     [Flags]
     public enum DrawTextFormat
     {
-        Top = 0, Left = 0, Center = 1, Right = 2, VerticalCenter = 4, Bottom = 8,
-        WordBreak = 16, SingleLine = 32, NoClip = 64
+        Top = 0, Left = 0, Center = 1, VerticalCenter = 4, WordBreak = 16, SingleLine = 32
     }
 
     public class Manager
@@ -283,31 +282,18 @@ namespace Microsoft.DirectX.Direct3D
 
         public void Dispose() { }
 
-        // Draws text in rect ('\n' breaks lines) and returns the height of the text.
-        public int DrawText(Sprite sprite, string text, Rectangle rect, DrawTextFormat format, Color color)
+        // Draws text in rect: '\n' breaks lines, WordBreak wraps, the text is clipped to rect.
+        public void DrawText(Sprite sprite, string text, Rectangle rect, DrawTextFormat format, Color color)
         {
-            int height = 0;
             using (StringFormat sf = new StringFormat())
             using (SolidBrush brush = new SolidBrush(color))
             {
-                sf.Alignment = Align(format, DrawTextFormat.Center, DrawTextFormat.Right);
-                sf.LineAlignment = Align(format, DrawTextFormat.VerticalCenter, DrawTextFormat.Bottom);
+                sf.Alignment = (format & DrawTextFormat.Center) != 0 ? StringAlignment.Center : StringAlignment.Near;
+                sf.LineAlignment = (format & DrawTextFormat.VerticalCenter) != 0 ? StringAlignment.Center : StringAlignment.Near;
                 if ((format & DrawTextFormat.WordBreak) == 0 || (format & DrawTextFormat.SingleLine) != 0)
                     sf.FormatFlags |= StringFormatFlags.NoWrap;
-                if ((format & DrawTextFormat.NoClip) != 0)
-                    sf.FormatFlags |= StringFormatFlags.NoClip;
-                device.Draw(g =>
-                {
-                    g.DrawString(text, font, brush, rect, sf);
-                    height = (int)Math.Ceiling(g.MeasureString(text, font, rect.Width, sf).Height);
-                });
+                device.Draw(g => g.DrawString(text, font, brush, rect, sf));
             }
-            return height;
-        }
-
-        private static StringAlignment Align(DrawTextFormat format, DrawTextFormat center, DrawTextFormat far)
-        {
-            return (format & center) != 0 ? StringAlignment.Center : (format & far) != 0 ? StringAlignment.Far : StringAlignment.Near;
         }
     }
 
