@@ -179,7 +179,11 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                     return;
                 }
 
-                System.Diagnostics.Process.Start(sPath);
+                // Mono's shell execute opens no document: on Unix the desktop's opener is asked.
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                    System.Diagnostics.Process.Start("xdg-open", "\"" + sPath + "\"");
+                else
+                    System.Diagnostics.Process.Start(sPath);
             }
             catch (Exception){
             }

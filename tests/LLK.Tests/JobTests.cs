@@ -246,9 +246,21 @@ namespace LLK.Tests
         }
 
         [Fact]
-        public void Job10_WindowFrame_DraggingTheTopStripMovesIt_MinusMinimisesIt_XClosesIt()
+        public void Job10_WindowFrame_QuestionMarkOpensHelp_DraggingTheTopStripMovesIt_MinusMinimisesIt_XClosesIt()
         {
             Form form = Drive().F.WindowForm;
+            // "?" hands Help.html beside LLK.exe to the desktop's opener: here one that writes down its argument.
+            string opener = Path.Combine(d.Dir, "xdg-open"), opened = Path.Combine(d.Dir, "opened"), path = Environment.GetEnvironmentVariable("PATH");
+            File.WriteAllText(opener, "#!/bin/sh\nprintf %s \"$1\" > " + opened + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + opener).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", d.Dir + ":" + path);
+            try
+            {
+                d.Click(580, 17);
+                for (int i = 0; i < 50 && !(File.Exists(opened) && new FileInfo(opened).Length > 0); i++) Thread.Sleep(100);
+            }
+            finally { Environment.SetEnvironmentVariable("PATH", path); }
+            Assert.Equal(Path.Combine(Path.GetDirectoryName(typeof(GameWindow).Assembly.Location), "Help.html"), File.ReadAllText(opened));
             Point at = form.Location;
             d.Down(200, 10); d.Move(230, 25); d.Up(230, 25);
             Assert.Equal(new Point(at.X + 30, at.Y + 15), form.Location);
