@@ -15,19 +15,14 @@ namespace WMPLib
         public event PlayStateChangeHandler PlayStateChange { add { } remove { } }
         public event MediaErrorHandler MediaError { add { } remove { } }
 
-        public void close()
-        {
-            controls.pause();
-        }
+        public void close() { }
     }
 
     public class PlayerControls
     {
-        internal bool Playing;
+        public void play() { }
 
-        public void play() { Playing = true; }
-
-        public void pause() { Playing = false; }
+        public void pause() { }
     }
 
     public class PlayerSettings
