@@ -242,8 +242,9 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
                 {
                     // With only two values left, two cells each, one cell of each is swapped and
                     // the method returns at once. This bypasses the deadlock loop, and the first
-                    // value's two cells become the hint.
-                    if (m_ComparedValueList.Count == 2)
+                    // value's two cells become the hint. It is only tried while nothing has been
+                    // drawn yet, when the map still holds every cell.
+                    if (m_ComparedValueList.Count == 2 && newBlockDictionary[m_ComparedValueList[0]].Count + newBlockDictionary[m_ComparedValueList[1]].Count == 0)
                     {
                         List<BlockPosition> firTypeList = m_BlockDictionary[m_ComparedValueList[0]];
                         List<BlockPosition> secTypeList = m_BlockDictionary[m_ComparedValueList[1]];

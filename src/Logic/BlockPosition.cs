@@ -60,10 +60,10 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
         // 重载函数
         public override bool Equals(object obj)
         {
-            // If obj is null or not a BlockPosition, the cast gives null and the field read below
-            // throws NullReferenceException instead of returning false.
+            // If obj is null or not a BlockPosition, the cast gives null and the result is false.
             BlockPosition blockPosition = obj as BlockPosition;
-            if (this.m_Horizon == blockPosition.m_Horizon &&
+            if (blockPosition != null &&
+                this.m_Horizon == blockPosition.m_Horizon &&
                 this.m_Vertical == blockPosition.m_Vertical)
             {
                 return true;
@@ -73,9 +73,8 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
 
         public override int GetHashCode()
         {
-            // This is the reference-based hash, so two equal positions usually hash differently.
-            // Hash-based collections will not match them by value.
-            return base.GetHashCode();
+            // Built from the same two fields as Equals, so equal positions hash alike.
+            return this.m_Horizon * 31 + this.m_Vertical;
         }
     }
 }

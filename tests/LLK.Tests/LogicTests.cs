@@ -68,6 +68,22 @@ namespace LLK.Tests
             Assert.Equal(new[] { "0,2", "2,2" }, bm.HintBlockPair.Select(p => $"{p.Horizon},{p.Vertical}"));
         }
 
+        // Two values of four cells each: draws empty one value's list before the other's.
+        [Fact]
+        public void Shuffle_TwoValuesLeft_KeepsEveryCellFiledUnderItsValue()
+        {
+            var bm = Board("AAAA/BBBB");
+            for (int i = 0; i < 20; i++)
+            {
+                bm.Shuffle();
+                var dict = (Dictionary<int, List<BlockPosition>>)Get(bm, "m_BlockDictionary");
+                Assert.Equal(new[] { 4, 4 }, dict.Values.Select(l => l.Count));
+                foreach (var kv in dict)
+                    foreach (var p in kv.Value)
+                        Assert.Equal(kv.Key, bm.BlockMatrix[p.Vertical, p.Horizon].ComparedValue);
+            }
+        }
+
         [Fact]
         public void EliminateTwoBlock_BlanksCells_LastPairCompletesGame()
         {
