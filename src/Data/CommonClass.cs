@@ -5,6 +5,9 @@ namespace Microsoft.MSRA.MS2.LLK.Data
 {
     public class CommonClass
     {
+        // One generator for every call, so calls in the same millisecond still differ.
+        private static Random m_Random = new Random();
+
         //返回数组，数组中的数是在0~totalCount-1之间且互不相同的N个随机数，每次随机数值不一样
         public static int[] RandomN(int totalCount, int N)
         {
@@ -18,7 +21,7 @@ namespace Microsoft.MSRA.MS2.LLK.Data
 
             int[] result = new int[N];
 
-            Random p = new Random(DateTime.Now.Millisecond);
+            Random p = m_Random;
 
             for (int i = 0; i < N; i++)
             {

@@ -74,7 +74,7 @@ namespace Microsoft.MSRA.MS2.LLK.Data
             return true;
         }
         /// <summary>
-        /// A missing or unreadable file gives an empty list, never null.
+        /// A missing file gives an empty list; a file that can't be read gives null.
         /// </summary>
         private static List<ScoreInfo> Deserialize()
         {
@@ -90,6 +90,7 @@ namespace Microsoft.MSRA.MS2.LLK.Data
                 }
                 catch (System.Exception Ex)
                 {
+                    list = null;
                 }
                 finally
                 {
@@ -158,8 +159,9 @@ namespace Microsoft.MSRA.MS2.LLK.Data
         }//end funciton.
         /// <summary>
         /// Returns {local rank, second value}. The rank is 1-based on success, RANK_TOOLOW when the
-        /// score falls outside the top N, and SUBMIT_ERROR when the settings are invalid or saving
-        /// fails. The second value stays 0 unless the settings are invalid.
+        /// score falls outside the top N, and SUBMIT_ERROR when the settings are invalid, the stored
+        /// table can't be read (it is then left as it is) or saving fails. The second value stays 0
+        /// unless the settings are invalid.
         /// </summary>
         public static int[] SubmitScore(int score)
         {
@@ -174,6 +176,8 @@ namespace Microsoft.MSRA.MS2.LLK.Data
             else
             {
                 List<ScoreInfo> list = Deserialize();
+                if (list == null)
+                    return new int[2] { SUBMIT_ERROR, rankSerever };
                 string userName = Environment.UserDomainName + "\\" + Environment.UserName;
                 ScoreInfo infoTemp = new ScoreInfo(userName, score);
                 // BinarySearch needs the list sorted by the same comparer it is given.

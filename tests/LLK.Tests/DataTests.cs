@@ -65,6 +65,14 @@ namespace LLK.Tests
         }
 
         [Fact]
+        public void SubmitScore_UnreadableTableGivesSubmitError_AndKeepsTheFile()
+        {
+            File.WriteAllText("LeisureScores.xml", "<ArrayOfScoreInfo><ScoreInfo>");
+            Assert.Equal(ScoreManager.SUBMIT_ERROR, ScoreManager.SubmitScore(50)[0]);
+            Assert.Equal("<ArrayOfScoreInfo><ScoreInfo>", File.ReadAllText("LeisureScores.xml"));
+        }
+
+        [Fact]
         public void ScoreManager_BadSettingsGiveSubmitError()
         {
             var f = typeof(ScoreManager).GetField("m_scoreFile", BindingFlags.NonPublic | BindingFlags.Static);
