@@ -227,6 +227,10 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_Device = device;
 
             // The default loader is used with no colour key; the background is drawn opaque.
+            if (m_EndPageTex != null)
+            {
+                m_EndPageTex.Dispose();
+            }
             m_EndPageTex = TextureLoader.FromFile(device, Utility.FindMediaFile("Bg_End.png"));
 
             //Play the background music
@@ -252,7 +256,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_ScoreTextPanel.SetSize(500, 500);
 
             m_ScoreListPanel.SetLocation(scoreLeft, 200);
-            m_ScoreTextPanel.SetSize(500, 500);
+            m_ScoreListPanel.SetSize(500, 500);
 
             // Clears any pressed state left on the button from before the reset.
             m_UIButton.SetControlMouseDown();

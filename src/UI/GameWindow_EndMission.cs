@@ -76,7 +76,10 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_Created = true;
             m_Device = device;
             // TextureLoader.FromFile puts the texture in the managed pool, where it survives
-            // device resets. That is why it is loaded here and not in OnResetDevice.
+            // device resets. That is why it is loaded here and not in OnResetDevice. A texture
+            // from an earlier device creation is released first.
+            if (m_EndPageTex != null)
+                m_EndPageTex.Dispose();
             m_EndPageTex = TextureLoader.FromFile(device, Utility.FindMediaFile("Bg_End.png"));
         }
         public override void OnResetDevice(Device device)

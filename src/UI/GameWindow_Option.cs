@@ -146,7 +146,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 
         public override void OnCreateDevice(Device device)
         {
-            if (m_Created)
+            if (m_Created && device == m_device)
             {
                 return;
             }
@@ -156,7 +156,11 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             //指定内存用作数据存储的类别；决定如何处理图像；字色；调色板；输入报头信息）
             m_device = device;
             // The colour key 0xFFFF00FF makes that colour transparent. Format A8R8G8B8 keeps an
-            // alpha channel for the AlphaBlend draw.
+            // alpha channel for the AlphaBlend draw. A new device replaces the old device's texture.
+            if (m_WindowTexture != null)
+            {
+                m_WindowTexture.Dispose();
+            }
             m_WindowTexture = TextureLoader.FromFile(device, Utility.FindMediaFile("Option_Bg.png"), 0, 0, 1, Usage.None, Format.A8R8G8B8, Pool.Managed, Filter.None, Filter.None, unchecked((int)0xFFFF00FF));
             
         }
