@@ -104,7 +104,7 @@ namespace Microsoft.MSRA.MS2.LLK
 			// handle exists, and the DirectSound cooperative level needs that handle.
 			Sounder.GetSounder().Init(this.sampleFramework.Window.Handle);
 
-			Sounder.GetSounder().PlayBackground((int)SoundeDataDefinition.SOUND_START_BG);
+			Sounder.GetSounder().PlayBackground(SoundeDataDefinition.SOUND_START_BG);
 
 			// Only the welcome, playing and option windows are created in InitializeApplication,
 			// so the end windows may still be null here and are checked first.

@@ -721,7 +721,7 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
         /// <summary>
         /// Slides tiles into the cleared cells by direction: 1 leaves them in place, 2 to 6 are up,
         /// down, left, right and center, and anything else is treated as left. It then reshuffles,
-        /// playing sound 3 each time, until a move exists.
+        /// playing the shuffle sound each time, until a move exists.
         /// </summary>
         public void RereshBlockAfterElimination(int nDirection, BlockPosition firPosition, BlockPosition secPosition)
         {
@@ -753,7 +753,7 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
             while (Deadlock())
             {
                 Shuffle();
-                Sounder.GetSounder().Play(3);
+                Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_SUFFLE);
             }
         }
 

@@ -234,10 +234,9 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_EndPageTex = TextureLoader.FromFile(device, Utility.FindMediaFile("Bg_End.png"));
 
             //Play the background music
-            ISounderControl sounder = Sounder.GetSounder();
-            // The end-screen music (track 2) starts when the device is created, not when the
-            // screen becomes active.
-            sounder.PlayBackground(2);
+            // The end-screen music starts when the device is created, not when the screen becomes
+            // active.
+            Sounder.GetSounder().PlayBackground(SoundeDataDefinition.SOUND_END_BG);
         }
 
         private int scoreLeft = 40;
@@ -299,15 +298,14 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 
         private void OnButtonMainMenu_Click(object sender, EventArgs e)
         {
-            // The mode is set to waiting before switching windows, and the welcome music (track 0)
-            // replaces the end-screen music.
+            // The mode is set to waiting before switching windows, and the welcome music replaces
+            // the end-screen music.
             WindowManager.GameMode.Mode = GAME_MODE.GAME_WAITING;
             m_UIButton.SetControlMouseDown();
             WindowManager.ActiveWindow = WindowManager.WelcomeWindow;
 
             //Play the background music
-            ISounderControl sounder = Sounder.GetSounder();
-            sounder.PlayBackground(0);
+            Sounder.GetSounder().PlayBackground(SoundeDataDefinition.SOUND_START_BG);
         }
 
         public override void Dispose()

@@ -256,11 +256,11 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_UIButton.SetControlMouseDown();
             m_UIButton.GetButton(1).OnMouseExit();
 
-            // The active window is switched before the mode changes, and the welcome music (track
-            // 0) replaces the in-game music.
+            // The active window is switched before the mode changes, and the welcome music replaces
+            // the in-game music.
             WindowManager.ActiveWindow = WindowManager.WelcomeWindow;
             WindowManager.GameMode.Mode = GAME_MODE.GAME_WAITING;
-            Sounder.GetSounder().PlayBackground(0);
+            Sounder.GetSounder().PlayBackground(SoundeDataDefinition.SOUND_START_BG);
 
             WindowManager.GameMode.OptionsUp = false;
             m_WindowLocation=new Point(100,100);

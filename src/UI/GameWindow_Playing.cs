@@ -539,7 +539,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                 // 计算奖励的分数
                 m_ScoreEvaluater.GetScoreElapsedTime((int)(m_TimeManager.GetRemainingTime() * elapsedTime / 10000));
 
-                Sounder.GetSounder().Play(5);
+                Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_FINISH);
                 // This blocks the calling thread for 1.5 seconds while the finish sound plays, so
                 // no frame is drawn during that time.
                 System.Threading.Thread.Sleep(1500);
@@ -744,7 +744,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                             return;
                         }
 
-                        Sounder.GetSounder().Play(0);
+                        Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_CLICK);
 
                         if (m_lastDiamond.X != -1)
                         {
@@ -774,12 +774,12 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                                 //设置连击的音乐
                                 switch (LinkTimes)
                                 {
-                                    case 0: Sounder.GetSounder().Play(1); break;
-                                    case 1: Sounder.GetSounder().Play(8); break;
-                                    case 2: Sounder.GetSounder().Play(9); break;
-                                    case 3: Sounder.GetSounder().Play(10); break;
-                                    case 4: Sounder.GetSounder().Play(11); break;
-                                    default:Sounder.GetSounder().Play(11); break;
+                                    case 0: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_LINK); break;
+                                    case 1: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_COOL); break;
+                                    case 2: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_BEAUTIFUL); break;
+                                    case 3: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_GREAT); break;
+                                    case 4: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_EXELLENT); break;
+                                    default:Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_EXELLENT); break;
                                 }
                                 //显示分数
                                 m_UIText.GetStaticText(m_GameScoreText).SetText(m_ScoreEvaluater.Score.ToString());
@@ -807,7 +807,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                                             WindowManager.Config.MoveDirect = m_MissionManager.CrtMission;
                                             // 更新界面UI
                                             UpdateUI();
-                                            Sounder.GetSounder().Play(5);
+                                            Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_FINISH);
                                             ContinueGame();
                                         }
                                         else
@@ -842,7 +842,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             {
                 m_UIText.SetControlMouseDown();
                 ResetHintTime();
-                Sounder.GetSounder().Play(4);
+                Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_HINT);
                 // Taking a hint breaks the current combo.
                 m_HitsCounter.ClearHits();
                 // 计算提示分数
@@ -1016,7 +1016,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             {
                 m_UIText.SetControlMouseDown();
                 //调整分数并重新调整排列方块
-                Sounder.GetSounder().Play(3);
+                Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_SUFFLE);
                 // The score penalty is applied and shown before the board is rearranged.
                 m_ScoreEvaluater.GetScoreAfterReShuffle();
                 //显示分数
@@ -1132,8 +1132,8 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         private void PlayingStartMusic()
         {
             // The background track starts and the start sound plays on both start and restart.
-            Sounder.GetSounder().PlayBackground(1);
-            Sounder.GetSounder().Play(7);
+            Sounder.GetSounder().PlayBackground(SoundeDataDefinition.SOUND_PLAYING_BG);
+            Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_START);
         }
         #endregion
 

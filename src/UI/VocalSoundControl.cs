@@ -91,8 +91,8 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 			bufferDescription.ControlVolume = true;
 			// Indexes follow SoundeDataDefinition; a missing or unreadable file leaves a null
 			// slot, so that sound plays silently while the rest still work.
-			this.m_Bufs = new SecondaryBuffer[12];
-			for (int i = 0; i < 12; i++)
+			this.m_Bufs = new SecondaryBuffer[SoundeDataDefinition.SOUND_ARRAY_SIZE];
+			for (int i = 0; i < SoundeDataDefinition.SOUND_ARRAY_SIZE; i++)
 			{
 				try
 				{
