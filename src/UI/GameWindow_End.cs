@@ -54,11 +54,11 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         private const int m_List = 1;
 
         /// <summary>
-        /// Rank codes: -1 shows the unknown text, -2 shows the too-low text, and any other value is
-        /// printed as the rank.
+        /// Rank codes: SUBMIT_ERROR shows the unknown text, RANK_TOOLOW shows the too-low text, and
+        /// any other value is printed as the rank.
         /// </summary>
-        private static int m_LocalRank = -2;
-        private static int m_RemoteRank = -2;
+        private static int m_LocalRank = ScoreManager.RANK_TOOLOW;
+        private static int m_RemoteRank = ScoreManager.RANK_TOOLOW;
         private static int m_Score = -1;
 
         //最后得分文字
@@ -172,11 +172,11 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             else
                 nRank = m_RemoteRank;
 
-            if (nRank == -1)
+            if (nRank == ScoreManager.SUBMIT_ERROR)
             {
                 ScoreText += Microsoft.MSRA.MS2.LLK.Properties.Resources.End_unknown;
             }
-            else if (nRank == -2)
+            else if (nRank == ScoreManager.RANK_TOOLOW)
             {
                 ScoreText += Microsoft.MSRA.MS2.LLK.Properties.Resources.End_too_low;
             }

@@ -45,8 +45,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         private Size m_UIButtonSize = new Size(367, 187);
 
         /// <summary>
-        /// Control IDs inside m_UIButton. The click handlers call GetButton(0), GetButton(1) and
-        /// GetButton(2) with literal numbers, so these values must stay in step with them.
+        /// Control IDs inside m_UIButton; the click handlers look their buttons up by them.
         /// </summary>
         private const int m_BackToGame = 0;
         private const int m_MainMenu = 1;
@@ -245,7 +244,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             // highlighted the next time the panel opens.
             m_UIButton.SetControlMouseDown();
             
-            m_UIButton.GetButton(0).OnMouseExit();
+            m_UIButton.GetButton(m_BackToGame).OnMouseExit();
             
             WindowManager.GameMode.OptionsUp = false;
             m_WindowLocation=new Point(100,100);
@@ -254,7 +253,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         private void OnMainMenu_Click(object sender, EventArgs e)
         {
             m_UIButton.SetControlMouseDown();
-            m_UIButton.GetButton(1).OnMouseExit();
+            m_UIButton.GetButton(m_MainMenu).OnMouseExit();
 
             // The active window is switched before the mode changes, and the welcome music replaces
             // the in-game music.
@@ -273,7 +272,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             if (WindowManager.GameMode.Mode == GAME_MODE.GAME_PAUSE)
             {
                 m_UIButton.SetControlMouseDown();
-                m_UIButton.GetButton(2).OnMouseExit();
+                m_UIButton.GetButton(m_Restart).OnMouseExit();
 
                 GameWindow_Playing playingWindow = WindowManager.PlayingWindow;
                 playingWindow.RestartGame();

@@ -310,7 +310,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_UIToolBarButton.SetTexture(0, Utility.FindMediaFile("Btn_Texture.png"));
             
             // 设置按钮位置
-            int x = m_Shuffle;
+            int x = 10;
             int y = 0;
             int width = 100;
             int height = 25;
@@ -428,7 +428,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             {
                 m_ShowToolBar = true;
             }
-            else if (point.X > m_Shuffle && point.X < 500 && point.Y > 0 && point.Y < 60)
+            else if (point.X > 10 && point.X < 500 && point.Y > 0 && point.Y < 60)
             {
                 m_ShowToolBar = true;
             
@@ -471,9 +471,9 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                 // (100-32)/48 = 1 and Y = (120-73)/47 = 1, so the cell is (1,1).
                 m_mouseOnDiamond.X = (point.X - m_LLKMatrixLocation.X) / m_IconSize.Width;
                 m_mouseOnDiamond.Y = (point.Y - m_LLKMatrixLocation.Y) / m_IconSize.Height;
-                // BlockMatrix is indexed [row, column], that is [Y, X]. A status of 0 marks an
+                // BlockMatrix is indexed [row, column], that is [Y, X]. A BLANK status marks an
                 // empty cell, which gets no hover frame.
-                if ((int)m_BlockManager.BlockMatrix[m_mouseOnDiamond.Y, m_mouseOnDiamond.X].BlockStatus == 0)
+                if (m_BlockManager.BlockMatrix[m_mouseOnDiamond.Y, m_mouseOnDiamond.X].BlockStatus == Status.BLANK)
                 {
                     m_mouseOnDiamond.X = -1;
                     m_mouseOnDiamond.Y = -1;
@@ -601,9 +601,9 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                     for (int j = 0; j < m_LLKMatrixSize.Height; j++)
                     {
 
-                        if ((int)m_BlockManager.BlockMatrix[j, i].BlockStatus != 0)
+                        if (m_BlockManager.BlockMatrix[j, i].BlockStatus != Status.BLANK)
                         {
-                            // Only cells with a non-zero status are drawn. Removed blocks leave
+                            // Only cells that are not BLANK are drawn. Removed blocks leave
                             // gaps.
                             m_Sprite.Draw2D(m_IconTexture[m_BlockManager.BlockMatrix[j, i].ImageID],
                                     Rectangle.Empty,
@@ -721,7 +721,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                 tempDiamond.X = (point.X - m_LLKMatrixLocation.X) / m_IconSize.Width;
                 tempDiamond.Y = (point.Y - m_LLKMatrixLocation.Y) / m_IconSize.Height;
 
-                if ((int)m_BlockManager.BlockMatrix[tempDiamond.Y, tempDiamond.X].BlockStatus != 0)
+                if (m_BlockManager.BlockMatrix[tempDiamond.Y, tempDiamond.X].BlockStatus != Status.BLANK)
                 {
 
                     if (tempDiamond.X != m_currentDiamond.X || tempDiamond.Y != m_currentDiamond.Y)

@@ -84,9 +84,9 @@ namespace Microsoft.Samples.DirectX.UtilityToolkit
 
             frame.WindowsProcedure(ref m);
 
-            // Once the flag is set, message 0x0202 still reaches the framework but never the base
+            // Once the flag is set, a left button up still reaches the framework but never the base
             // form.
-            if (bIsDestroyed && m.Msg == 0x0202)
+            if (bIsDestroyed && m.Msg == (int)NativeMethods.WindowMessage.LeftButtonUp)
                 return;
 
             base.WndProc(ref m);
