@@ -60,7 +60,7 @@ namespace Microsoft.MSRA.MS2.LLK
 			// This application is designed to work on a pure device by not using 
 			// any get methods, so create a pure device if supported and using HWVP.
 			if ((devCaps.SupportsHardwareTransformAndLight == false) ||
-				((System.Version)caps.VertexShaderVersion < new System.Version( 1, 1 )))
+				(caps.VertexShaderVersion < new System.Version( 1, 1 )))
 			{
 				// Hardware transform and lighting plus vertex shader 1.1 are both needed for
 				// hardware vertex processing; missing either one falls back to software.
@@ -148,7 +148,7 @@ namespace Microsoft.MSRA.MS2.LLK
 			Microsoft.DirectX.Direct3D.SurfaceDescription d = e.BackBufferDescription;
 
 			// Setup the camera's projection parameters
-			float fAspectRatio = (float)d.Width / (float)d.Height;
+			float fAspectRatio = (float)d.Width / d.Height;
 			// The field of view is pi over 4, about 45 degrees; the near plane at 0.1 and the far
 			// plane at 1000 set the depth range.
 			this.camera.SetProjectionParameters((float)Math.PI / 4, fAspectRatio, 0.1f, 1000.0f);

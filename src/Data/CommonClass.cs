@@ -21,11 +21,9 @@ namespace Microsoft.MSRA.MS2.LLK.Data
 
             int[] result = new int[N];
 
-            Random p = m_Random;
-
             for (int i = 0; i < N; i++)
             {
-                int next = p.Next(0, listAll.Count);
+                int next = m_Random.Next(0, listAll.Count);
 
                 // Removing each picked entry keeps the results distinct. For example, RandomN(5,
                 // 2) could give {3, 0}.

@@ -88,7 +88,7 @@ namespace Microsoft.MSRA.MS2.LLK.Data
                     XmlSerializer xmlS = new XmlSerializer(list.GetType());
                     list = (List<ScoreInfo>)xmlS.Deserialize(fs);
                 }
-                catch (System.Exception Ex)
+                catch (System.Exception)
                 {
                     list = null;
                 }
@@ -118,9 +118,9 @@ namespace Microsoft.MSRA.MS2.LLK.Data
                 XmlSerializer xmlS = new XmlSerializer(listScoreInfo.GetType());
                 xmlS.Serialize(fw, listScoreInfo);
             }
-            catch (System.Exception Ex)
+            catch (System.Exception)
             {
-                result = false; ;
+                result = false;
             }
             finally
             {

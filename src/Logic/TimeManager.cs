@@ -59,9 +59,7 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
             if (m_RemainingTime >= TotalTime)
                 return 1.0f;
 
-            float fRate = (float)m_RemainingTime / (float)TotalTime;
-
-            return fRate;
+            return (float)m_RemainingTime / TotalTime;
         }
 
         public float GetComboTimeRate()

@@ -204,7 +204,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             // so the columns line up row by row.
             for (int i = 0; i < Math.Min(ScoreItemNumber, ScoreList.Length); i++)
             {
-                ScoreInfo info = (ScoreInfo)ScoreList[i];
+                ScoreInfo info = ScoreList[i];
                 // Numbering is 1-based: "No" text followed by 1, 2, 3, and so on.
                 sScoreNum += Microsoft.MSRA.MS2.LLK.Properties.Resources.End_No + (i + 1).ToString() + "\n";
                 sUserName += info.UserName + "\n";

@@ -30,18 +30,18 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             int start_y = 40;
             // Controls are found later by these IDs, for example through GetButton, so each
             // control in the dialog needs a distinct constant.
-            Button tempButton = m_UIButton.AddButton((int)m_MailMenu, Resources.EndMission_Continue, start_x, start_y, 130, 35);
+            Button tempButton = m_UIButton.AddButton(m_MailMenu, Resources.EndMission_Continue, start_x, start_y, 130, 35);
             // Both indexer entries use font 0, the 15 pt face set above. Entry 1 also gets a
             // near-white colour of 0.9 per channel.
-            m_UIButton.GetButton((int)m_MailMenu)[0].FontIndex = 0;
-            m_UIButton.GetButton((int)m_MailMenu)[1].FontColor.Initialize(new ColorValue(0.9f, 0.9f, 0.9f, 1.0f));
-            m_UIButton.GetButton((int)m_MailMenu)[1].FontIndex = 0;
+            m_UIButton.GetButton(m_MailMenu)[0].FontIndex = 0;
+            m_UIButton.GetButton(m_MailMenu)[1].FontColor.Initialize(new ColorValue(0.9f, 0.9f, 0.9f, 1.0f));
+            m_UIButton.GetButton(m_MailMenu)[1].FontIndex = 0;
             tempButton.Click += new EventHandler(this.OnButtonMainMenu_Click);
 
             // Quit sits 450 px right of Continue on the same row, so the pair spans x 20 to 600
             // (20 + 450 + 130).
             start_x += 450;
-            Button tempButton2 = m_UIButton.AddButton((int)m_QuitButton, Resources.EndMission_Quit, start_x, start_y, 130, 35);
+            Button tempButton2 = m_UIButton.AddButton(m_QuitButton, Resources.EndMission_Quit, start_x, start_y, 130, 35);
             tempButton2[0].FontIndex = 0;
             tempButton2[1].FontColor.Initialize(new ColorValue(0.9f, 0.9f, 0.9f, 1.0f));
             tempButton2[1].FontIndex = 0;
@@ -54,7 +54,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             // GameMode values from that moment.
             int currentmission = WindowManager.GameMode.CurrentMission - 1;
             string mission_complete = Resources.EndMission_Mission + currentmission.ToString() + Resources.EndMission_Complete;
-            StaticText _title = m_UIButton.AddStatic((int)m_titleText, mission_complete, start_x, start_y, width, 50);
+            StaticText _title = m_UIButton.AddStatic(m_titleText, mission_complete, start_x, start_y, width, 50);
             _title[0].FontColor.Initialize(new ColorValue(1.0f, 0.5f, 0.0f, 1.0f));
             _title[0].textFormat = DrawTextFormat.WordBreak;
             _title[0].FontIndex = 2;
@@ -66,10 +66,10 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             // The score block starts at y 210 (40 + 100 + 70), which is 20 px below the 50 px tall
             // title at y 140.
             start_y += 70;
-            m_UIButton.AddStatic((int)m_ScoreText, totalscores, start_x, start_y, width, 100);
-            m_UIButton.GetStaticText((int)m_ScoreText)[0].FontColor.Initialize(new ColorValue(1.0f, 0.5f, 0.0f, 1.0f));
-            m_UIButton.GetStaticText((int)m_ScoreText)[0].textFormat = DrawTextFormat.WordBreak;
-            m_UIButton.GetStaticText((int)m_ScoreText)[0].FontIndex = 1;
+            m_UIButton.AddStatic(m_ScoreText, totalscores, start_x, start_y, width, 100);
+            m_UIButton.GetStaticText(m_ScoreText)[0].FontColor.Initialize(new ColorValue(1.0f, 0.5f, 0.0f, 1.0f));
+            m_UIButton.GetStaticText(m_ScoreText)[0].textFormat = DrawTextFormat.WordBreak;
+            m_UIButton.GetStaticText(m_ScoreText)[0].FontIndex = 1;
         }
         public override void OnCreateDevice(Device device)
         {

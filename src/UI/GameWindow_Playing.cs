@@ -133,7 +133,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         /// <summary>
         /// Resource strings hold a literal backslash-n, which becomes a real line break here.
         /// </summary>
-        private string m_PersonInfoTextLeisure = Resources.Playing_Score_Level_Combo_timer_Life.ToString().Replace("\\n", "\n");
+        private string m_PersonInfoTextLeisure = Resources.Playing_Score_Level_Combo_timer_Life.Replace("\\n", "\n");
         private string m_PersionInfoTextMission = Resources.Playing_Score_Mission_Level_Combo_timer_Life.Replace("\\n", "\n");
         private Random m_random = new Random();
 
@@ -236,10 +236,10 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_UIText.SetFont(2, "MS Shell Dlg", 13, Microsoft.DirectX.Direct3D.FontWeight.Normal);
             m_UIText.SetFont(3, "Impact", 30, Microsoft.DirectX.Direct3D.FontWeight.UltraLight);
 
-            if ((int)WindowManager.Config.Mode == 0)//逍遥模式
+            if (WindowManager.Config.Mode == 0)//逍遥模式
             {
                 m_UIText.AddStatic(
-                    (int)m_GameInfoText,
+                    m_GameInfoText,
                     m_PersonInfoTextLeisure,
                     13,
                     10,
@@ -289,7 +289,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 
             // Only mission mode gets the mission label, so UpdateUI touches it only when Mode is
             // 1.
-            if ((int)WindowManager.Config.Mode == 1)
+            if (WindowManager.Config.Mode == 1)
             {
                 if (m_MissionManager == null)
                 {
@@ -317,10 +317,10 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             int distance = 100;
 
 
-            Button menu = m_UIToolBarButton.AddButton((int)m_Menu, Resources.Playing_Menu, x, y, width, height, m_MenuKey, false);
-            Button pause = m_UIToolBarButton.AddButton((int)m_Pause, Resources.Playing_Pause, x += distance, y, width, height, m_PauseKey, false);
-            Button hint = m_UIToolBarButton.AddButton((int)m_Hint, Resources.Playing_Hint, x += distance, y, width, height, m_HintKey, true);
-            Button Shuffle = m_UIToolBarButton.AddButton((int)m_Shuffle, Resources.Playing_Shuffle, x += distance, y, width, height, m_ShuffleKey, false);
+            Button menu = m_UIToolBarButton.AddButton(m_Menu, Resources.Playing_Menu, x, y, width, height, m_MenuKey, false);
+            Button pause = m_UIToolBarButton.AddButton(m_Pause, Resources.Playing_Pause, x += distance, y, width, height, m_PauseKey, false);
+            Button hint = m_UIToolBarButton.AddButton(m_Hint, Resources.Playing_Hint, x += distance, y, width, height, m_HintKey, true);
+            Button Shuffle = m_UIToolBarButton.AddButton(m_Shuffle, Resources.Playing_Shuffle, x += distance, y, width, height, m_ShuffleKey, false);
             
             // 设置消息响应
             menu.Click += new EventHandler(OnMenu_Click);
@@ -356,11 +356,11 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_device = device;
 
             // 加载方块图片资源
-            m_IconTexture = new Texture[(int)m_totalIcons];
+            m_IconTexture = new Texture[m_totalIcons];
             // Both arrays are sized to the package's entry count, and ImageID from the board
             // indexes into them.
-            m_ImageTexture = new Texture[(int)m_totalIcons];
-            for (int i = 0; (int)i < m_totalIcons; i++)
+            m_ImageTexture = new Texture[m_totalIcons];
+            for (int i = 0; i < m_totalIcons; i++)
             {
                 // Each icon and picture is loaded at its fixed on-screen size, with black as the
                 // transparent color key. The index i must stay below the package's Count.
@@ -794,7 +794,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                                 if (m_BlockManager.IsGameCompleted)
                                 {
                                     // 任务模式
-                                    if ((int)WindowManager.Config.Mode == 1)
+                                    if (WindowManager.Config.Mode == 1)
                                     {
                                         // The mode is set to waiting before the mission advances,
                                         // so clicks and board drawing stop while the next window
@@ -963,16 +963,14 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             }
 
             // 更新剩余提示
-            string str1 = Resources.Playing_Hint + Resources.Left_parenthesis + WindowManager.GameMode.HintNumber.ToString() + Resources.Right_parenthesis;
-            m_UIToolBarButton.GetButton(m_Hint).SetText(str1);
+            m_UIToolBarButton.GetButton(m_Hint).SetText(Resources.Playing_Hint + Resources.Left_parenthesis + WindowManager.GameMode.HintNumber.ToString() + Resources.Right_parenthesis);
             // 更新剩余重排
-            string str2 = Resources.Playing_Shuffle + Resources.Left_parenthesis + WindowManager.GameMode.ShuffleNumber.ToString() + Resources.Right_parenthesis;
-            m_UIToolBarButton.GetButton(m_Shuffle).SetText(str2);
+            m_UIToolBarButton.GetButton(m_Shuffle).SetText(Resources.Playing_Shuffle + Resources.Left_parenthesis + WindowManager.GameMode.ShuffleNumber.ToString() + Resources.Right_parenthesis);
 
             // 更新分数
             m_UIText.GetStaticText(m_GameScoreText).SetText(m_ScoreEvaluater.Score.ToString());
             // 更新关卡
-            if ((int)WindowManager.Config.Mode == 1)
+            if (WindowManager.Config.Mode == 1)
             {
                 m_UIText.GetStaticText(m_GameLevelText).SetText(m_MissionManager.CrtLevel.ToString());
                 // 更新任务
@@ -1068,7 +1066,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             ResetEvalation();
 
             // 根据模式设置游戏数据
-            if ((int)WindowManager.Config.Mode == 1)
+            if (WindowManager.Config.Mode == 1)
             {
         		// ResetBlockInfo has already built the board from Config.Level before this line
         		// overwrites it with the mission manager's level.
@@ -1146,7 +1144,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         {
             // OnLostDevice releases the same sprite, and the null check lets both run in any
             // order.
-            if (m_Sprite != (Sprite)null)
+            if (m_Sprite != null)
             {
                 m_Sprite.Dispose();
                 m_Sprite = null;

@@ -115,8 +115,8 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                 comboBoxGameMode.SetDropHeight(20);
                 // Item data 0 and 1 are the game mode values read back on Start; the config mode
                 // is used directly as the selection index.
-                comboBoxGameMode.AddItem(Resources.Welcome_Leisure_Mode, ((int)0));
-                comboBoxGameMode.AddItem(Resources.Welcome_Mission_Mode, ((int)1));
+                comboBoxGameMode.AddItem(Resources.Welcome_Leisure_Mode, 0);
+                comboBoxGameMode.AddItem(Resources.Welcome_Mission_Mode, 1);
                 comboBoxGameMode.SetSelected(WindowManager.Config.Mode);
                 comboBoxGameMode.Changed += new EventHandler(comboGameMode_Changed);
             }
@@ -140,10 +140,10 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             {
                 comboBoxLevel.SetDropHeight(50);
                 // Item data runs 1 to 4 while selection indexes run 0 to 3, hence Level - 1.
-                comboBoxLevel.AddItem(Resources.Welcome_Level_Easy, ((int)1));
-                comboBoxLevel.AddItem(Resources.Welcome_Level_Normal, ((int)2));
-                comboBoxLevel.AddItem(Resources.Welcome_Level_Difficult, ((int)3));
-                comboBoxLevel.AddItem(Resources.Welcome_Level_Nightmare, ((int)4));                
+                comboBoxLevel.AddItem(Resources.Welcome_Level_Easy, 1);
+                comboBoxLevel.AddItem(Resources.Welcome_Level_Normal, 2);
+                comboBoxLevel.AddItem(Resources.Welcome_Level_Difficult, 3);
+                comboBoxLevel.AddItem(Resources.Welcome_Level_Nightmare, 4);                
                 comboBoxLevel.SetSelected(WindowManager.Config.Level - 1);
             }
             btnY += m_ComboSize.Height;
@@ -165,10 +165,10 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                 comboBoxScheme.SetDropHeight(50);
                 // Theme data also runs 1 to 4 and is stored as UIScheme, so the index is UIScheme
                 // - 1.
-                comboBoxScheme.AddItem(Resources.Welcome_SKin_BlueSky, ((int)1));
-                comboBoxScheme.AddItem(Resources.Welcome_Skin_SeaShore, ((int)2));
-                comboBoxScheme.AddItem(Resources.Welcome_Skin_FallenLeaves, ((int)3));
-                comboBoxScheme.AddItem(Resources.Welcome_Skin_Stone, ((int)4));
+                comboBoxScheme.AddItem(Resources.Welcome_SKin_BlueSky, 1);
+                comboBoxScheme.AddItem(Resources.Welcome_Skin_SeaShore, 2);
+                comboBoxScheme.AddItem(Resources.Welcome_Skin_FallenLeaves, 3);
+                comboBoxScheme.AddItem(Resources.Welcome_Skin_Stone, 4);
                 comboBoxScheme.SetSelected(WindowManager.Config.UIScheme - 1);
             }
             btnY += m_ComboSize.Height;
@@ -196,7 +196,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                 // ID and the selection index.
                 for (int i = 0; i < m_arrPackageName.Length; i++)
                 {
-                    comboBoxPackage.AddItem(m_arrPackageName[i], ((int)i));
+                    comboBoxPackage.AddItem(m_arrPackageName[i], i);
                 }
                 comboBoxPackage.SetSelected(WindowManager.Config.ImagePackage);
             }

@@ -21,12 +21,11 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 
         public bool Play(string FileName)
         {
-            StringBuilder builder2 = new StringBuilder(0xff);
+            StringBuilder shortPath = new StringBuilder(0xff);
             // The player is given the short (8.3) form of the path, written into a buffer of 255
             // characters, so long paths or paths with unusual characters still resolve.
-            Win32Helper.GetShortPathName(FileName, builder2, builder2.Capacity);
-            string str = builder2.ToString();
-            m_Player.URL = str;
+            Win32Helper.GetShortPathName(FileName, shortPath, shortPath.Capacity);
+            m_Player.URL = shortPath.ToString();
             m_Player.controls.play();
             return true;
         }

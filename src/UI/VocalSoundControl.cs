@@ -257,11 +257,9 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 		{
 			get
 			{
-				double vol = (double)m_EffectsVolume;
 				// Turns hundredths of a decibel back into a percentage; -602 gives about 50, and
 				// -9600 gives 0 after truncation.
-				int ret = (int)(Math.Pow(10, vol / 100.0 / 20.0 ) * 100);
-				return ret;
+				return (int)(Math.Pow(10, m_EffectsVolume / 100.0 / 20.0 ) * 100);
 			}
 			set
 			{
