@@ -465,7 +465,7 @@ namespace Microsoft.MSRA.MS2.LLK
 				m_FocusChangeFlag = true;
 			}
 
-			Sounder.GetSounder().PauseBackgound();
+			Sounder.GetSounder().PauseBackground();
 		}
 
 
@@ -485,7 +485,7 @@ namespace Microsoft.MSRA.MS2.LLK
 				m_FocusChangeFlag = false;
 			}
 
-			Sounder.GetSounder().ResumeBackgound();
+			Sounder.GetSounder().ResumeBackground();
 		}
 
 

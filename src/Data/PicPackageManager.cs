@@ -71,8 +71,8 @@ namespace Microsoft.MSRA.MS2.LLK.Data
 				throw new PackageSettingErrorException();
 			}
 
-			string f1 = Path.Combine(PackageSetting.PackagePath, packageName);
-			if (!Directory.Exists(f1))
+			string packagePath = Path.Combine(PackageSetting.PackagePath, packageName);
+			if (!Directory.Exists(packagePath))
 			{
 				// The package folder must already exist, so saving into an unknown package throws
 				// here instead of returning false.
@@ -80,8 +80,7 @@ namespace Microsoft.MSRA.MS2.LLK.Data
 			}
 
 
-			string f2 = Path.Combine(f1, PackageSetting.PackageDataFile);
-			return f2;
+			return Path.Combine(packagePath, PackageSetting.PackageDataFile);
 		}
 
 
@@ -96,17 +95,17 @@ namespace Microsoft.MSRA.MS2.LLK.Data
 				return false;
 			}
 
-			string s = Path.Combine(PackageSetting.PackagePath, packageName);
+			string packagePath = Path.Combine(PackageSetting.PackagePath, packageName);
 
 			// An existing folder counts as failure, so an existing package is never overwritten.
-			if (Directory.Exists(s))
+			if (Directory.Exists(packagePath))
 			{
 				return false;
 			}
 
 			try
 			{
-				Directory.CreateDirectory(s);
+				Directory.CreateDirectory(packagePath);
 			}
 			catch (System.Exception)
 			{

@@ -166,18 +166,18 @@ namespace Microsoft.MSRA.MS2.LLK.Data
         public static int[] SubmitScore(int score)
         {
             int rank = 0;
-            int rankSerever = 0;
+            int rankServer = 0;
             if (!CheckSetting())
             {
                 rank = SUBMIT_ERROR;
-                rankSerever = SUBMIT_ERROR;
+                rankServer = SUBMIT_ERROR;
 
             }
             else
             {
                 List<ScoreInfo> list = Deserialize();
                 if (list == null)
-                    return new int[2] { SUBMIT_ERROR, rankSerever };
+                    return new int[2] { SUBMIT_ERROR, rankServer };
                 string userName = Environment.UserDomainName + "\\" + Environment.UserName;
                 ScoreInfo infoTemp = new ScoreInfo(userName, score);
                 // BinarySearch needs the list sorted by the same comparer it is given.
@@ -217,7 +217,7 @@ namespace Microsoft.MSRA.MS2.LLK.Data
                     }//end if
                 }//end if.
             }//end if
-            return new int[2]{rank,rankSerever};
+            return new int[2]{rank,rankServer};
         }//end function.
 
         /// <summary>

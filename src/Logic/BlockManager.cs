@@ -127,17 +127,17 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
                     // Summing the offsets from the turn cell to its two neighbours gives a signed
                     // direction for each axis. Those two signs pick which of the four corner
                     // shapes to draw.
-                    int outerLeft = m_pendingBlockLink[i].Horizon - m_pendingBlockLink[i + 1].Horizon + m_pendingBlockLink[i].Horizon - m_pendingBlockLink[i - 1].Horizon;
-                    int outerRight = m_pendingBlockLink[i].Vertical - m_pendingBlockLink[i + 1].Vertical + m_pendingBlockLink[i].Vertical - m_pendingBlockLink[i - 1].Vertical;
-                    if (outerLeft > 0 && outerRight < 0)
+                    int horDirection = m_pendingBlockLink[i].Horizon - m_pendingBlockLink[i + 1].Horizon + m_pendingBlockLink[i].Horizon - m_pendingBlockLink[i - 1].Horizon;
+                    int verDirection = m_pendingBlockLink[i].Vertical - m_pendingBlockLink[i + 1].Vertical + m_pendingBlockLink[i].Vertical - m_pendingBlockLink[i - 1].Vertical;
+                    if (horDirection > 0 && verDirection < 0)
                     {
                         path.Type = LinkPathType.TopRight;
                     }
-                    else if (outerLeft < 0 && outerRight < 0)
+                    else if (horDirection < 0 && verDirection < 0)
                     {
                         path.Type = LinkPathType.TopLeft;
                     }
-                    else if (outerLeft < 0 && outerRight > 0)
+                    else if (horDirection < 0 && verDirection > 0)
                     {
                         path.Type = LinkPathType.BottomLeft;
                     }
@@ -263,7 +263,7 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
                     }
 
                     BlockPosition[] tmpPos = new BlockPosition[2];
-                    int[] range = new int[2];
+                    int[] values = new int[2];
 
                     for (int i = 0; i < 2; ++i)
                     {
@@ -271,21 +271,21 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
                         // value is drawn twice, two different cells come out, because the first
                         // was removed.
                         int index = random.Next(0, curValueList.Count);
-                        range[i] = curValueList[index];
-                        List<BlockPosition> positionList = m_BlockDictionary[range[i]];
+                        values[i] = curValueList[index];
+                        List<BlockPosition> positionList = m_BlockDictionary[values[i]];
                         int posIndex = random.Next(0, positionList.Count);
                         tmpPos[i] = positionList[posIndex];
                         positionList.RemoveAt(posIndex);
                         if (positionList.Count == 0)
                         {
-                            m_BlockDictionary.Remove(range[i]);
-                            curValueList.Remove(range[i]);
+                            m_BlockDictionary.Remove(values[i]);
+                            curValueList.Remove(values[i]);
                         }
                     }
-                    // After the swap, the cell drawn for range[0] holds range[1]'s block, and the
+                    // After the swap, the cell drawn for values[0] holds values[1]'s block, and the
                     // reverse, so positions are filed crosswise.
-                    newBlockDictionary[range[0]].Add(tmpPos[1]);
-                    newBlockDictionary[range[1]].Add(tmpPos[0]);
+                    newBlockDictionary[values[0]].Add(tmpPos[1]);
+                    newBlockDictionary[values[1]].Add(tmpPos[0]);
                     Block tmpBlock = m_BlockMatrix[tmpPos[0].Vertical, tmpPos[0].Horizon];
                     m_BlockMatrix[tmpPos[0].Vertical, tmpPos[0].Horizon] = m_BlockMatrix[tmpPos[1].Vertical, tmpPos[1].Horizon];
                     m_BlockMatrix[tmpPos[1].Vertical, tmpPos[1].Horizon] = tmpBlock;
@@ -362,16 +362,9 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
             int firY = firPosition.Vertical;
             int secX = secPosition.Horizon;
             int secY = secPosition.Vertical;
-            int endX = m_BlockMatrix.GetLength(1);
-            int endY = m_BlockMatrix.GetLength(0);
-            
-            int L1x = firX;
-            int L1y = secY;
-            int L2x = secX;
-            int L2y = firY;
 
-            BlockPosition L = new BlockPosition(L1x, L1y);
-            BlockPosition R = new BlockPosition(L2x, L2y);
+            BlockPosition L = new BlockPosition(firX, secY);
+            BlockPosition R = new BlockPosition(secX, firY);
 
             if (m_BlockMatrix[secY, firX].BlockStatus == Status.BLANK)
             {
@@ -484,15 +477,15 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
 
             // The inner loop resets these and stops only once both are past the border, so the
             // outer body runs a single time.
-            int begPlusY = begX - 1;
-            int finPlusY = finX + 1;
-            while (begPlusY >= -1 || finPlusY <= endX)
+            int begPlusX = begX - 1;
+            int finPlusX = finX + 1;
+            while (begPlusX >= -1 || finPlusX <= endX)
             {
                 int begMinY = begY - 1;
                 int finMinY = finY + 1;
-                begPlusY = begX - 1;
-                finPlusY = finX + 1;
-                while (begMinY >= -1 || finMinY <= endY || begPlusY >= -1 || finPlusY <= endX)
+                begPlusX = begX - 1;
+                finPlusX = finX + 1;
+                while (begMinY >= -1 || finMinY <= endY || begPlusX >= -1 || finPlusX <= endX)
                 {
                     if (begMinY >= -1)
                     {
@@ -554,17 +547,17 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
                         }
                     }
 
-                    if (begPlusY >= -1)
+                    if (begPlusX >= -1)
                     {
-                        int L1x = begPlusY;
+                        int L1x = begPlusX;
                         int L1y = firY;
-                        int L2x = begPlusY;
+                        int L2x = begPlusX;
                         int L2y = secY;
 
                         BlockPosition L = new BlockPosition(L1x, L1y);
                         BlockPosition R = new BlockPosition(L2x, L2y);
 
-                        if (begPlusY != secX && begPlusY != firX)
+                        if (begPlusX != secX && begPlusX != firX)
                         {
                             if ((L1y >= 0 && L1y < endY && L1x >= 0 && L1x < endX && m_BlockMatrix[L1y, L1x].BlockStatus != Status.BLANK) ||
                                 (L2y >= 0 && L2y < endY && L2x >= 0 && L2x < endX && m_BlockMatrix[L2y, L2x].BlockStatus != Status.BLANK))
@@ -584,17 +577,17 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
                         }
                     }
 
-                    if (finPlusY <= endX)
+                    if (finPlusX <= endX)
                     {
-                        int L1x = finPlusY;
+                        int L1x = finPlusX;
                         int L1y = firY;
-                        int L2x = finPlusY;
+                        int L2x = finPlusX;
                         int L2y = secY;
 
                         BlockPosition L = new BlockPosition(L1x, L1y);
                         BlockPosition R = new BlockPosition(L2x, L2y);
 
-                        if (finPlusY != secX && finPlusY != firX)
+                        if (finPlusX != secX && finPlusX != firX)
                         {
                             if ((L1y >= 0 && L1y < endY && L1x >= 0 && L1x < endX && m_BlockMatrix[L1y, L1x].BlockStatus != Status.BLANK) ||
                                 (L2y >= 0 && L2y < endY && L2x >= 0 && L2x < endX && m_BlockMatrix[L2y, L2x].BlockStatus != Status.BLANK))
@@ -616,8 +609,8 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
 
                     --begMinY;
                     ++finMinY;
-                    --begPlusY;
-                    ++finPlusY;
+                    --begPlusX;
+                    ++finPlusX;
                 }
             }
             return false;
@@ -723,7 +716,7 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
         /// down, left, right and center, and anything else is treated as left. It then reshuffles,
         /// playing the shuffle sound each time, until a move exists.
         /// </summary>
-        public void RereshBlockAfterElimination(int nDirection, BlockPosition firPosition, BlockPosition secPosition)
+        public void RefreshBlockAfterElimination(int nDirection, BlockPosition firPosition, BlockPosition secPosition)
         {
             switch (nDirection)
             {
@@ -753,7 +746,7 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
             while (Deadlock())
             {
                 Shuffle();
-                Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_SUFFLE);
+                Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_SHUFFLE);
             }
         }
 
@@ -952,17 +945,17 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
         /// Moves a tile's entry in the value map from its old cell to its new one. Blank cells are
         /// not in the map and are ignored.
         /// </summary>
-        private void UpdateBlockDictionary(BlockPosition nPostion, BlockPosition nNewPostition)
+        private void UpdateBlockDictionary(BlockPosition position, BlockPosition newPosition)
         {
-            if (m_BlockMatrix[nPostion.Vertical, nPostion.Horizon].BlockStatus != Status.ENTITY)
+            if (m_BlockMatrix[position.Vertical, position.Horizon].BlockStatus != Status.ENTITY)
             {
                 return;
             }
 
-            int type = m_BlockMatrix[nPostion.Vertical, nPostion.Horizon].ComparedValue;
+            int type = m_BlockMatrix[position.Vertical, position.Horizon].ComparedValue;
             List<BlockPosition> positionList = m_BlockDictionary[type];
-            positionList.Remove(nPostion);
-            positionList.Add(nNewPostition);
+            positionList.Remove(position);
+            positionList.Add(newPosition);
         }
 
     }

@@ -48,7 +48,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         private Dialog m_ScoreListPanel;
 
         //主菜单
-        private const int m_MailMenu = 0;
+        private const int m_MainMenu = 0;
 
         //排行榜
         private const int m_List = 1;
@@ -98,10 +98,10 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_UIButton.SetFont(0, "MS Shell Dlg", 15, FontWeight.Normal);
             m_UIButton.SetFont(1, "MS Shell Dlg", 24, FontWeight.Normal);
             
-            Button btn = m_UIButton.AddButton(m_MailMenu, Properties.Resources.End_Main_menu, 36, 60, 130, 35);
-            m_UIButton.GetButton(m_MailMenu)[0].FontIndex = 1;
-            m_UIButton.GetButton(m_MailMenu)[1].FontColor.Initialize(new ColorValue(0.9f, 0.9f, 0.9f, 1.0f));
-            m_UIButton.GetButton(m_MailMenu)[1].FontIndex = 1;
+            Button btn = m_UIButton.AddButton(m_MainMenu, Properties.Resources.End_Main_menu, 36, 60, 130, 35);
+            m_UIButton.GetButton(m_MainMenu)[0].FontIndex = 1;
+            m_UIButton.GetButton(m_MainMenu)[1].FontColor.Initialize(new ColorValue(0.9f, 0.9f, 0.9f, 1.0f));
+            m_UIButton.GetButton(m_MainMenu)[1].FontIndex = 1;
             btn.Click += new EventHandler(OnButtonMainMenu_Click);
 
             #endregion

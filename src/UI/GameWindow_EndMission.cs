@@ -30,22 +30,22 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             int start_y = 40;
             // Controls are found later by these IDs, for example through GetButton, so each
             // control in the dialog needs a distinct constant.
-            Button tempButton = m_UIButton.AddButton(m_MailMenu, Resources.EndMission_Continue, start_x, start_y, 130, 35);
+            Button continueButton = m_UIButton.AddButton(m_ContinueButton, Resources.EndMission_Continue, start_x, start_y, 130, 35);
             // Both indexer entries use font 0, the 15 pt face set above. Entry 1 also gets a
             // near-white colour of 0.9 per channel.
-            m_UIButton.GetButton(m_MailMenu)[0].FontIndex = 0;
-            m_UIButton.GetButton(m_MailMenu)[1].FontColor.Initialize(new ColorValue(0.9f, 0.9f, 0.9f, 1.0f));
-            m_UIButton.GetButton(m_MailMenu)[1].FontIndex = 0;
-            tempButton.Click += new EventHandler(this.OnButtonMainMenu_Click);
+            m_UIButton.GetButton(m_ContinueButton)[0].FontIndex = 0;
+            m_UIButton.GetButton(m_ContinueButton)[1].FontColor.Initialize(new ColorValue(0.9f, 0.9f, 0.9f, 1.0f));
+            m_UIButton.GetButton(m_ContinueButton)[1].FontIndex = 0;
+            continueButton.Click += new EventHandler(this.OnButtonContinue_Click);
 
             // Quit sits 450 px right of Continue on the same row, so the pair spans x 20 to 600
             // (20 + 450 + 130).
             start_x += 450;
-            Button tempButton2 = m_UIButton.AddButton(m_QuitButton, Resources.EndMission_Quit, start_x, start_y, 130, 35);
-            tempButton2[0].FontIndex = 0;
-            tempButton2[1].FontColor.Initialize(new ColorValue(0.9f, 0.9f, 0.9f, 1.0f));
-            tempButton2[1].FontIndex = 0;
-            tempButton2.Click += new EventHandler(this.OnButtonQuit_Click);
+            Button quitButton = m_UIButton.AddButton(m_QuitButton, Resources.EndMission_Quit, start_x, start_y, 130, 35);
+            quitButton[0].FontIndex = 0;
+            quitButton[1].FontColor.Initialize(new ColorValue(0.9f, 0.9f, 0.9f, 1.0f));
+            quitButton[1].FontIndex = 0;
+            quitButton.Click += new EventHandler(this.OnButtonQuit_Click);
             int width = 500;
             start_x = 200;
             start_y += 100;
@@ -119,7 +119,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_Sprite.End();
             m_UIButton.OnRender(elapsedTime);
         }
-        void OnButtonMainMenu_Click(object sender, EventArgs e)
+        void OnButtonContinue_Click(object sender, EventArgs e)
         {
             m_UIButton.SetControlMouseDown();
             // Continue returns to the playing window in playing mode. Quit goes to the welcome
@@ -148,7 +148,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         /// These are control IDs within m_UIButton, and every ID passed to AddButton or AddStatic
         /// must differ.
         /// </summary>
-        private const int m_MailMenu = 0;
+        private const int m_ContinueButton = 0;
         private const int m_List = 1;
         private const int m_ScoreText = 2;
         private const int m_ScoreListFailText = 3;

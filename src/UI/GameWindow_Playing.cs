@@ -24,7 +24,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 
         #region 游戏界面文本
         // 界面程序中文本可选择内容枚举
-        private const int m_ViewSocre = 0; //查看分数界面控制标志
+        private const int m_ViewScore = 0; //查看分数界面控制标志
         private const int m_MainMenu = 1; //主菜单按钮选项标志
         private const int m_Restart = 2; //重新开始按钮选项标志
         private const int m_Pause = 3; //暂停按钮选项标志
@@ -134,7 +134,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         /// Resource strings hold a literal backslash-n, which becomes a real line break here.
         /// </summary>
         private string m_PersonInfoTextLeisure = Resources.Playing_Score_Level_Combo_timer_Life.Replace("\\n", "\n");
-        private string m_PersionInfoTextMission = Resources.Playing_Score_Mission_Level_Combo_timer_Life.Replace("\\n", "\n");
+        private string m_PersonInfoTextMission = Resources.Playing_Score_Mission_Level_Combo_timer_Life.Replace("\\n", "\n");
         private Random m_random = new Random();
 
         #endregion
@@ -161,7 +161,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             PlayingStartMusic();
             // 设置游戏状态
             mode.HintNumber = 0;
-            // These are cleared before InitGameState, because ResetEvalation reads TotalScores
+            // These are cleared before InitGameState, because ResetEvaluation reads TotalScores
             // from here.
             mode.LastMissionScore = 0;
             mode.TotalScores = 0;
@@ -191,7 +191,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             // The mission score is the running score minus the total saved before this mission.
             // With a score of 1500 and a saved total of 1000, the mission scored 500.
             gameMode.LastMissionScore = (int)m_ScoreEvaluater.Score - gameMode.TotalScores; //保存任务分数
-            // ResetEvalation below loads Score back from TotalScores, so this must be saved first,
+            // ResetEvaluation below loads Score back from TotalScores, so this must be saved first,
             // or the next mission would not carry the score forward.
             gameMode.TotalScores = (int)m_ScoreEvaluater.Score;  //保存总分数
             gameMode.CurrentMission = m_MissionManager.CrtMission; //保存当前任务
@@ -207,7 +207,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             // 重置方块
             ResetBlockInfo();
             // 重置评价体系
-            ResetEvalation();
+            ResetEvaluation();
         }
 
         /// <summary>
@@ -251,7 +251,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                 // Mission mode uses the label text that includes the mission line.
                 m_UIText.AddStatic(
                     m_GameInfoText,
-                    m_PersionInfoTextMission,
+                    m_PersonInfoTextMission,
                     13,
                     10,
                     194,
@@ -778,8 +778,8 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                                     case 1: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_COOL); break;
                                     case 2: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_BEAUTIFUL); break;
                                     case 3: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_GREAT); break;
-                                    case 4: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_EXELLENT); break;
-                                    default:Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_EXELLENT); break;
+                                    case 4: Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_EXCELLENT); break;
+                                    default:Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_EXCELLENT); break;
                                 }
                                 //显示分数
                                 m_UIText.GetStaticText(m_GameScoreText).SetText(m_ScoreEvaluater.Score.ToString());
@@ -788,7 +788,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
                                 m_TimeManager.AddLinkedTime();
 
                                 //移动原有的方块
-                                m_BlockManager.RereshBlockAfterElimination(WindowManager.Config.MoveDirect, begin,end);
+                                m_BlockManager.RefreshBlockAfterElimination(WindowManager.Config.MoveDirect, begin,end);
 
                                 // 检查游戏是否完成
                                 if (m_BlockManager.IsGameCompleted)
@@ -1014,7 +1014,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             {
                 m_UIText.SetControlMouseDown();
                 //调整分数并重新调整排列方块
-                Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_SUFFLE);
+                Sounder.GetSounder().Play(SoundeDataDefinition.SOUND_SHUFFLE);
                 // The score penalty is applied and shown before the board is rearranged.
                 m_ScoreEvaluater.GetScoreAfterReShuffle();
                 //显示分数
@@ -1063,7 +1063,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             gameMode.HintNumber = GameLevel.GetHintNumber(WindowManager.Config.Level);
             gameMode.ShuffleNumber = GameLevel.GetShuffleNumber(WindowManager.Config.Level);
 
-            ResetEvalation();
+            ResetEvaluation();
 
             // 根据模式设置游戏数据
             if (WindowManager.Config.Mode == 1)
@@ -1083,7 +1083,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
         /// <summary>
         /// 重置评价对象的状态
         /// </summary>
-        private void ResetEvalation()
+        private void ResetEvaluation()
         {
             // 重置时间管理器
             m_TimeManager.Reset();

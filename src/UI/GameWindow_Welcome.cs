@@ -64,8 +64,8 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             m_Framework = frameWork;
             m_UIButton = new Dialog(frameWork);
 
-            // Despite the name, this is the vertical gap added before each label.
-            int dialogX = 15;
+            // The vertical gap added before each label.
+            int labelGapY = 15;
             m_UIButton.SetTexture(0,Utility.FindMediaFile("UI_Btns.png"));
 
             m_UIButton.SetFont(0,"MS Shell Dlg",15,FontWeight.Normal);
@@ -103,7 +103,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             // The label is raised by elementOffY into the gap; starting at y 60 the label sits at
             // 71 and the combo box at 90, and each group adds 15 + 15 + 24 = 54.
             staticText_Mode = m_UIButton.AddStatic(m_LabelMode,Resources.Welcome_Mode,
-                btnX + elementOffX, (btnY = btnY + dialogX) - elementOffY, m_LabelSize.Width, m_LabelSize.Height);
+                btnX + elementOffX, (btnY = btnY + labelGapY) - elementOffY, m_LabelSize.Width, m_LabelSize.Height);
             staticText_Mode[0].FontColor.Initialize(white);
             staticText_Mode[0].textFormat = DrawTextFormat.WordBreak;
             staticText_Mode[0].FontIndex = 0;
@@ -126,7 +126,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             //add text level
             StaticText staticText_Level;
             staticText_Level = m_UIButton.AddStatic(m_LabelLevel,Resources.Welcome_Level,
-                btnX + elementOffX, (btnY = btnY + dialogX) - elementOffY, m_LabelSize.Width, m_LabelSize.Height);
+                btnX + elementOffX, (btnY = btnY + labelGapY) - elementOffY, m_LabelSize.Width, m_LabelSize.Height);
             staticText_Level[0].FontColor.Initialize(white);
             staticText_Level[0].textFormat = DrawTextFormat.WordBreak;
             staticText_Level[0].FontIndex = 0;
@@ -151,7 +151,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             //add text skin
             StaticText staticText_Background;
             staticText_Background = m_UIButton.AddStatic(m_LabelBackground,Resources.Welcome_Background,
-                btnX + elementOffX, (btnY = btnY + dialogX) - elementOffY, m_LabelSize.Width, m_LabelSize.Height);
+                btnX + elementOffX, (btnY = btnY + labelGapY) - elementOffY, m_LabelSize.Width, m_LabelSize.Height);
             staticText_Background[0].FontColor.Initialize(white);
             staticText_Background[0].textFormat = DrawTextFormat.WordBreak;
             staticText_Background[0].FontIndex = 0;
@@ -180,7 +180,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
             //add text image package
             StaticText staticText_ImagePackage;
             staticText_ImagePackage = m_UIButton.AddStatic(m_LabelImagePackage,Resources.Welcome_Image_Pack,
-                btnX + elementOffX, (btnY = btnY + dialogX) - elementOffY, m_LabelSize.Width, m_LabelSize.Height);
+                btnX + elementOffX, (btnY = btnY + labelGapY) - elementOffY, m_LabelSize.Width, m_LabelSize.Height);
             staticText_ImagePackage[0].FontColor.Initialize(white);
             staticText_ImagePackage[0].textFormat = DrawTextFormat.WordBreak;
             staticText_ImagePackage[0].FontIndex = 0;

@@ -62,12 +62,12 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 		/// Pause the background.
 		/// </summary>
 		/// <returns>The result</returns>
-		public abstract bool PauseBackgound();
+		public abstract bool PauseBackground();
 		/// <summary>
 		/// Resume the background.
 		/// </summary>
 		/// <returns>The result</returns>
-		public abstract bool ResumeBackgound();
+		public abstract bool ResumeBackground();
 		/// <summary>
 		/// Closes all the instances.
 		/// </summary>

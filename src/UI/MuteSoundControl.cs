@@ -73,7 +73,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 		/// See remarks.
 		/// </summary>
 		/// <returns></returns>
-		public override bool PauseBackgound()
+		public override bool PauseBackground()
 		{
 			return false;
 		}
@@ -83,7 +83,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 		/// See remarks.
 		/// </summary>
 		/// <returns></returns>
-		public override bool ResumeBackgound()
+		public override bool ResumeBackground()
 		{
 			return false;
 		}

@@ -23,9 +23,9 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 		public const int SOUND_UNDO							= 2;
 
 		/// <summary>
-		/// Suffle Sound
+		/// Shuffle Sound
 		/// </summary>
-		public const int SOUND_SUFFLE						= 3;
+		public const int SOUND_SHUFFLE						= 3;
 
 		/// <summary>
 		/// Hint Sound
@@ -65,7 +65,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 		/// <summary>
 		/// Excellent Sound
 		/// </summary>
-		public const int SOUND_EXELLENT						= 11;
+		public const int SOUND_EXCELLENT						= 11;
 
 		/// <summary>
 		/// Start Bg Sounds

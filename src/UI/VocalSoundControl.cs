@@ -211,7 +211,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 		/// Pause the background.
 		/// </summary>
 		/// <returns>The result</returns>
-		public override bool PauseBackgound()
+		public override bool PauseBackground()
 		{
 			return m_midPlayer.Pause();
 		}
@@ -220,7 +220,7 @@ namespace Microsoft.MSRA.MS2.LLK.UI
 		/// Resume the background.
 		/// </summary>
 		/// <returns>The result</returns>
-		public override bool ResumeBackgound()
+		public override bool ResumeBackground()
 		{
 			return m_midPlayer.Resume();
 		}

@@ -111,11 +111,11 @@ namespace LLK.Tests
         [InlineData(6, 1, 1, 3, 1, ".P.Q..D/.ABC.Y/.R.S..E/......Y/......F//....KK")]    // center: to columns 0, 7
         [InlineData(2, 6, 3, 6, 1, ".P.Q..D/AZBZC.E/.R.S..F////....KK")]                 // up, same column: rows 6, 7
         [InlineData(6, 6, 3, 6, 1, ".P.Q/AZBZC.D/.R.S..E/......F///....KK")]             // center, same column: rows 0, 4
-        public void RereshBlockAfterElimination_SlidesTilesIntoGap(int direction, int x1, int y1, int x2, int y2, string expected)
+        public void RefreshBlockAfterElimination_SlidesTilesIntoGap(int direction, int x1, int y1, int x2, int y2, string expected)
         {
             var bm = Board(".P.Q..D/AZBZC.Y/.R.S..E/......Y/......F//....KK");
             bm.EliminateTwoBlock(P(x1, y1), P(x2, y2));
-            bm.RereshBlockAfterElimination(direction, P(x1, y1), P(x2, y2));
+            bm.RefreshBlockAfterElimination(direction, P(x1, y1), P(x2, y2));
             Assert.Equal(expected, Render(bm));
             var dict = (Dictionary<int, List<BlockPosition>>)Get(bm, "m_BlockDictionary");
             Assert.Equal(expected.Count(c => c != '.' && c != '/'), dict.Values.Sum(l => l.Count));
