@@ -879,19 +879,19 @@ namespace Microsoft.MSRA.MS2.LLK.Logic
             // entry.
             UpdateBlockDictionary(secPosition, firPosition);
 
-            Block tmp = m_BlockMatrix[firPosition.Vertical, firPosition.Horizon];
-            Block block = m_BlockMatrix[secPosition.Vertical, secPosition.Horizon];
-            Status status = tmp.BlockStatus;
-            int val = tmp.ComparedValue;
-            int id = tmp.ImageID;
+            Block firBlock = m_BlockMatrix[firPosition.Vertical, firPosition.Horizon];
+            Block secBlock = m_BlockMatrix[secPosition.Vertical, secPosition.Horizon];
+            Status status = firBlock.BlockStatus;
+            int val = firBlock.ComparedValue;
+            int id = firBlock.ImageID;
 
-            tmp.BlockStatus = block.BlockStatus;
-            tmp.ComparedValue = block.ComparedValue;
-            tmp.ImageID = block.ImageID;
+            firBlock.BlockStatus = secBlock.BlockStatus;
+            firBlock.ComparedValue = secBlock.ComparedValue;
+            firBlock.ImageID = secBlock.ImageID;
 
-            block.BlockStatus = status;
-            block.ComparedValue = val;
-            block.ImageID = id;
+            secBlock.BlockStatus = status;
+            secBlock.ComparedValue = val;
+            secBlock.ImageID = id;
         }
 
         /// <summary>
